@@ -1,0 +1,151 @@
+using System;
+using System.Windows.Forms;
+using GTA;
+using GTA.Math;
+using Native = GTA.Native;
+
+namespace TV
+{
+	public class Television09 : Script
+	{
+		public Television09()
+		{
+			this.Tick += new EventHandler(this.OnTick);
+		}
+		private int rendertargetid;
+		
+		private float x;
+		
+		private float y;
+		
+		private float z;
+		
+		private IniTV ini = new IniTV("scripts\\TVRADIONEW\\MBWOfficeTVRadio.ini");
+		
+		private void DisplayHelpTextThisFrame(string text)
+		{
+		    Native.Function.Call(Native.Hash._SET_TEXT_COMPONENT_FORMAT, "STRING");
+		    Native.Function.Call(Native.Hash._ADD_TEXT_COMPONENT_STRING, text);
+		    Native.Function.Call(Native.Hash._DISPLAY_HELP_TEXT_FROM_STRING_LABEL, 0, 0, 1, -1);
+		}
+		
+		private void OnTick(object sender, EventArgs e)
+		{
+		    String tvloaded = this.ini.IniReadValue("MBWOFFICETVRADIO", "tvloaded");
+		    String tvstage = this.ini.IniReadValue("MBWOFFICETVRADIO", "tvstage");
+		    String tvstage2 = this.ini.IniReadValue("MBWOFFICETVRADIO", "tvstage2");
+		    if (tvloaded == "no")
+		    {
+		        this.x = Game.Player.Character.Position.X;
+		        this.y = Game.Player.Character.Position.Y;
+		        this.z = Game.Player.Character.Position.Z;
+		        Game.Player.Character.Position = new Vector3(-1373.375f, -476.736f, 72.0421f);
+		        Wait(2500);
+		        if (!Native.Function.Call<bool>((Native.Hash)0x78DCDC15C9F116B4, "ex_tvscreen"))
+		        {
+		            Native.Function.Call(Native.Hash.REGISTER_NAMED_RENDERTARGET, "ex_tvscreen", false);
+		        }
+		        if (!Native.Function.Call<bool>((Native.Hash)0x113750538FA31298, "ex_tvscreen"))
+		        {
+		            Native.Function.Call(Native.Hash.LINK_NAMED_RENDERTARGET, 608950395u);
+		            this.rendertargetid = Native.Function.Call<int>(Native.Hash.GET_NAMED_RENDERTARGET_RENDER_ID, "ex_tvscreen");
+		        }
+		        Native.Function.Call(Native.Hash.SET_TV_CHANNEL, 0);
+		        Native.Function.Call(Native.Hash.SET_TEXT_RENDER_ID, this.rendertargetid);
+		        Native.Function.Call((Native.Hash)0xFDDC2B4ED3C69DF0, 0.5, 0.5, 1.0, 1.0, 0.0, 255, 255, 255, 255);
+		        Native.Function.Call((Native.Hash)0xE9F6FFE837354DD4, "ex_tvscreen");
+		        Game.Player.Character.Position = new Vector3(this.x, this.y, this.z - 1.0f);
+		        if (Game.Player.Character.IsInRangeOf(new Vector3(-1373.375f, -476.736f, 72.0421f), 14.0f))
+		        {
+		            this.ini.IniWriteValue("MBWOFFICETVRADIO", "tvloaded", "yes");
+		        }
+		    }
+		    if (!Game.Player.Character.IsInRangeOf(new Vector3(-1373.375f, -476.736f, 72.0421f), 30.0f))
+		    {
+		        Entity[] ent = World.GetNearbyEntities(new Vector3(-1373.375f, -476.736f, 72.0421f), 15.0f);
+		        for (int i = 0; i < ent.Length; i++)
+		        {
+		            if (tvstage == "on") // turn off as nobody is in range
+		            {
+		                this.ini.IniWriteValue("MBWOFFICETVRADIO", "tvstage", "off");
+		                this.ini.IniWriteValue("MBWOFFICETVRADIO", "tvstage2", "off");
+		            }
+		            if (ent.Length > 500)
+		            {
+		                ent[i].Delete();
+		            }
+		        }
+		    }
+		    Prop[] prop = World.GetNearbyProps(new Vector3(-1373.877f, -476.7626f, 72.4571f), 5.0f, "ex_prop_ex_tv_flat_01");
+		    for (int p = 0; p < prop.Length; p++)
+		    {
+		        if (Game.Player.Character.IsOnFoot && Game.Player.Character.IsInRangeOf(new Vector3(-1373.375f, -476.736f, 72.0421f), 1.0f))
+		        {
+		            if (Game.IsControlJustPressed(2, GTA.Control.Context))
+		            {
+		                if (tvstage == "off")
+		                {
+		                    this.ini.IniWriteValue("MBWOFFICETVRADIO", "tvstage", "on");
+		                }
+		                else
+		                {
+		                    this.ini.IniWriteValue("MBWOFFICETVRADIO", "tvstage", "off");
+		                }
+		            }
+		            
+		        }
+		        if (Game.Player.Character.IsInRangeOf(new Vector3(-1373.375f, -476.736f, 72.0421f), 14.0f) && tvstage == "on" && tvstage2 == "off")
+		        {
+		            Native.Function.Call(Native.Hash.SET_TV_CHANNEL, 0);
+		            Script.Wait(500);
+		            if (!Native.Function.Call<bool>((Native.Hash)0x78DCDC15C9F116B4, "ex_tvscreen"))
+		            {
+		                Native.Function.Call(Native.Hash.REGISTER_NAMED_RENDERTARGET, "ex_tvscreen", false);
+		            }
+		            if (!Native.Function.Call<bool>((Native.Hash)0x113750538FA31298, "ex_tvscreen"))
+		            {
+		                Native.Function.Call(Native.Hash.LINK_NAMED_RENDERTARGET, 608950395u);
+		                this.rendertargetid = Native.Function.Call<int>(Native.Hash.GET_NAMED_RENDERTARGET_RENDER_ID, "ex_tvscreen");
+		            }
+		            Native.Function.Call((Native.Hash)0x845BAD77CC770633, prop[p]);
+		            this.ini.IniWriteValue("MBWOFFICETVRADIO", "tvstage2", "on");
+		        }
+		        if (Game.Player.Character.IsInRangeOf(new Vector3(-1373.375f, -476.736f, 72.0421f), 14.0f) && tvstage == "off" && tvstage2 == "on")
+		        {
+		            Script.Wait(500);
+		            Native.Function.Call((Native.Hash)0xE9F6FFE837354DD4, "ex_tvscreen");
+		            this.ini.IniWriteValue("MBWOFFICETVRADIO", "tvstage2", "off");
+		        }
+		        if (tvstage == "off")
+		        {
+		            if (Game.Player.Character.IsOnFoot && Game.Player.Character.IsInRangeOf(new Vector3(-1373.375f, -476.736f, 72.0421f), 1.0f))
+		            {
+		                this.DisplayHelpTextThisFrame("Press ~INPUT_CONTEXT~ to turn on the TV.");
+		            }
+		        }
+		        if (Game.Player.Character.IsInRangeOf(new Vector3(-1373.375f, -476.736f, 72.0421f), 14.0f) && tvstage == "on" && tvstage2 == "on")
+		        {
+		            this.rendertargetid = Native.Function.Call<int>(Native.Hash.GET_NAMED_RENDERTARGET_RENDER_ID, "ex_tvscreen");
+		            Native.Function.Call(Native.Hash.SET_TEXT_RENDER_ID, this.rendertargetid);
+		            Native.Function.Call((Native.Hash)0xFDDC2B4ED3C69DF0, 0.5, 0.5, 1.0, 1.0, 0.0, 255, 255, 255, 255);
+		            Native.Function.Call((Native.Hash)0x873FA65C778AD970, false);
+		        }
+		        if (tvstage == "on" && tvstage2 == "on" && Game.Player.Character.IsOnFoot && Game.Player.Character.IsInRangeOf(new Vector3(-1373.375f, -476.736f, 72.0421f), 1.0f))
+		        {
+		            this.DisplayHelpTextThisFrame("Press ~INPUT_CONTEXT~ to turn off the TV.~n~Press ~INPUT_VEH_RADIO_WHEEL~ to change the channel.");
+		            if (Game.IsControlJustPressed(2, GTA.Control.VehicleRadioWheel))
+		            {
+		                if (Native.Function.Call<int>(Native.Hash.GET_TV_CHANNEL) == 0)
+		                {
+		                    Native.Function.Call(Native.Hash.SET_TV_CHANNEL, 1);
+		                }
+		                else
+		                {
+		                    Native.Function.Call(Native.Hash.SET_TV_CHANNEL, 0);
+		                }
+		            }
+		        }
+		    }
+		}
+	}
+}

@@ -1,0 +1,148 @@
+using System;
+using GTA;
+using GTA.Math;
+using GTA.Native;
+
+namespace TV
+{
+    public class Television04 : Script
+    {
+        int rendertargetid;
+        float x; float y; float z;
+        IniTV ini = new IniTV(@"scripts\TVRADIONEW\ArcadiusTowerModGarageTelevision.ini");
+
+        public Television04()
+        {
+            Tick += OnTick;
+        }
+
+        void DisplayHelpTextThisFrame(string text)
+        {
+            Function.Call(Hash.BEGIN_TEXT_COMMAND_DISPLAY_HELP, "STRING");
+            Function.Call(Hash.ADD_TEXT_COMPONENT_SUBSTRING_PLAYER_NAME, text);
+            Function.Call(Hash.END_TEXT_COMMAND_DISPLAY_HELP, 0, 0, 1, -1);
+        }
+
+        void OnTick(object sender, EventArgs e)
+        {
+            string tvloaded = ini.IniReadValue("MODGARAGETELEVISION", "tvloaded");
+            string tvstage = ini.IniReadValue("MODGARAGETELEVISION", "tvstage");
+            string tvstage2 = ini.IniReadValue("MODGARAGETELEVISION", "tvstage2");
+
+            if (tvloaded == "no")
+            {
+                x = Game.Player.Character.Position.X;
+                y = Game.Player.Character.Position.Y;
+                z = Game.Player.Character.Position.Z;
+
+                Game.Player.Character.Position = new Vector3(-141.166f, -603.362f, 167.595f);
+                Script.Wait(2500);
+
+                if (!Function.Call<bool>(Hash.IS_NAMED_RENDERTARGET_REGISTERED, "tvscreen"))
+                {
+                    Function.Call(Hash.REGISTER_NAMED_RENDERTARGET, "tvscreen", false);
+                }
+                if (!Function.Call<bool>(Hash.IS_NAMED_RENDERTARGET_LINKED, "tvscreen"))
+                {
+                    Function.Call(Hash.LINK_NAMED_RENDERTARGET, 1036195894u);
+                    rendertargetid = Function.Call<int>(Hash.GET_NAMED_RENDERTARGET_RENDER_ID, "tvscreen");
+                }
+                Function.Call(Hash.SET_TV_CHANNEL, 0);
+                Function.Call(Hash.SET_TEXT_RENDER_ID, rendertargetid);
+                Function.Call(Hash.DRAW_TV_CHANNEL, 0.5, 0.5, 1.0, 1.0, 0.0, 255, 255, 255, 255);
+                Function.Call(Hash.RELEASE_NAMED_RENDERTARGET, "tvscreen");
+
+                Game.Player.Character.Position = new Vector3(x, y, z - 1f);
+
+                if (Game.Player.Character.IsInRangeOf(new Vector3(-142.84f, -605.005f, 167.594f), 14f))
+                {
+                    ini.IniWriteValue("MODGARAGETELEVISION", "tvloaded", "yes");
+                }
+            }
+
+            if (!Game.Player.Character.IsInRangeOf(new Vector3(-142.84f, -605.005f, 167.594f), 30f))
+            {
+                Entity[] entities = World.GetNearbyEntities(new Vector3(-142.84f, -605.005f, 167.594f), 15f);
+                for (int i = 0; i < entities.Length; i++)
+                {
+                    if (tvstage == "on")
+                    {
+                        ini.IniWriteValue("MODGARAGETELEVISION", "tvstage", "off");
+                        ini.IniWriteValue("MODGARAGETELEVISION", "tvstage2", "off");
+                    }
+                    if (entities.Length > 500)
+                    {
+                        entities[i].Delete();
+                    }
+                }
+            }
+
+            Prop[] tv_flat_01 = World.GetNearbyProps(new Vector3(-141.188f, -605.2324f, 167.6455f), 5f, "prop_tv_flat_01");
+
+            for (int me = 0; me < tv_flat_01.Length; me++)
+            {
+                if (tv_flat_01.Length == 0)
+                {
+                    continue;
+                }
+
+                if (Game.Player.Character.IsOnFoot && Game.Player.Character.IsInRangeOf(new Vector3(-142.84f, -605.005f, 167.594f), 1f) && Game.IsControlJustPressed(2, GTA.Control.Context))
+                {
+                    if (tvstage == "off")
+                        ini.IniWriteValue("MODGARAGETELEVISION", "tvstage", "on");
+                    else
+                        ini.IniWriteValue("MODGARAGETELEVISION", "tvstage", "off");
+                }
+
+                if (Game.Player.Character.IsInRangeOf(new Vector3(-142.84f, -605.005f, 167.594f), 14f) && tvstage == "on" && tvstage2 == "off")
+                {
+                    Function.Call(Hash.SET_TV_CHANNEL, 0);
+                    Script.Wait(500);
+                    if (!Function.Call<bool>(Hash.IS_NAMED_RENDERTARGET_REGISTERED, "tvscreen"))
+                    {
+                        Function.Call(Hash.REGISTER_NAMED_RENDERTARGET, "tvscreen", false);
+                    }
+                    if (!Function.Call<bool>(Hash.IS_NAMED_RENDERTARGET_LINKED, "tvscreen"))
+                    {
+                        Function.Call(Hash.LINK_NAMED_RENDERTARGET, 1036195894u);
+                        rendertargetid = Function.Call<int>(Hash.GET_NAMED_RENDERTARGET_RENDER_ID, "tvscreen");
+                    }
+                    Function.Call(Hash.ATTACH_TV_AUDIO_TO_ENTITY, tv_flat_01[me]);
+                    ini.IniWriteValue("MODGARAGETELEVISION", "tvstage2", "on");
+                }
+
+                if (Game.Player.Character.IsInRangeOf(new Vector3(-142.84f, -605.005f, 167.594f), 14f) && tvstage == "off" && tvstage2 == "on")
+                {
+                    Script.Wait(500);
+                    Function.Call(Hash.RELEASE_NAMED_RENDERTARGET, "tvscreen");
+                    ini.IniWriteValue("MODGARAGETELEVISION", "tvstage2", "off");
+                }
+
+                if (tvstage == "off" && Game.Player.Character.IsOnFoot && Game.Player.Character.IsInRangeOf(new Vector3(-142.84f, -605.005f, 167.594f), 1f))
+                {
+                    DisplayHelpTextThisFrame("Press ~INPUT_CONTEXT~ to turn on the TV.");
+                }
+
+                if (Game.Player.Character.IsInRangeOf(new Vector3(-142.84f, -605.005f, 167.594f), 14f) && tvstage == "on" && tvstage2 == "on")
+                {
+                    rendertargetid = Function.Call<int>(Hash.GET_NAMED_RENDERTARGET_RENDER_ID, "tvscreen");
+                    Function.Call(Hash.SET_TEXT_RENDER_ID, rendertargetid);
+                    Function.Call(Hash.DRAW_TV_CHANNEL, 0.5, 0.5, 1.0, 1.0, 0.0, 255, 255, 255, 255);
+                    Function.Call(Hash.ENABLE_MOVIE_SUBTITLES, false);
+                }
+
+                if (tvstage == "on" && tvstage2 == "on" && Game.Player.Character.IsOnFoot && Game.Player.Character.IsInRangeOf(new Vector3(-142.84f, -605.005f, 167.594f), 1f))
+                {
+                    DisplayHelpTextThisFrame("Press ~INPUT_CONTEXT~ to turn off the TV.~n~Press ~INPUT_VEH_RADIO_WHEEL~ to change the channel.");
+                    if (Game.IsControlJustPressed(2, GTA.Control.VehicleRadioWheel))
+                    {
+                        if (Function.Call<int>(Hash.GET_TV_CHANNEL) == 0)
+                            Function.Call(Hash.SET_TV_CHANNEL, 1);
+                        else
+                            Function.Call(Hash.SET_TV_CHANNEL, 0);
+                    }
+                }
+            }
+        }
+    }
+}

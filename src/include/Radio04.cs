@@ -1,0 +1,79 @@
+using System;
+using GTA;
+using GTA.Native;
+using GTA.Math;
+
+namespace RADIO
+{
+    public class Radio04 : Script
+    {
+        Prop obj524;
+        readonly IniRadio ini = new IniRadio(@"scripts\TVRADIONEW\HangarRadio.ini");
+        public Radio04()
+        {
+            Tick += OnTick;
+        }
+        private void DisplayHelpTextThisFrame(string text)
+        {
+            Function.Call(Hash._SET_TEXT_COMPONENT_FORMAT, "STRING");
+            Function.Call(Hash._ADD_TEXT_COMPONENT_SUBSTRING_PLAYER_NAME, text);
+            Function.Call(Hash._DISPLAY_HELP_TEXT_FROM_STRING_LABEL, 0, 0, 1, 50);
+        }
+        private void OnTick(object sender, EventArgs e)
+        {
+            string radiostate = ini.IniReadValue("HANGAR", "radiostate");
+            Prop[] nearbyUtility = World.GetNearbyProps(new Vector3(-1237.315f, -3008.546f, -42.451f), 5f, "sm_Prop_Smug_Wall_Radio_01");
+            if (!Function.Call<bool>(Hash.DOES_ENTITY_EXIST, obj524))
+            {
+                obj524 = World.CreateProp("sm_Prop_Smug_Wall_Radio_01", new Vector3(-1237.315f, -3008.546f, -42.451f), new Vector3(0, 0, -92.98f), false, false);
+                Function.Call(Hash.FREEZE_ENTITY_POSITION, obj524, true);
+            }
+            for (int i = 0; i < nearbyUtility.Length; i++)
+            {
+                if (nearbyUtility.Length == 0) { }
+                else
+                {
+                    if (Game.Player.Character.IsOnFoot && Game.Player.Character.IsInRangeOf(new Vector3(-1237.571f, -3008.748f, -42.868f), 1.0f) && Game.IsControlJustPressed(2, GTA.Control.Context))
+                    {
+                        if (radiostate == "off")
+                        {
+                            ini.IniWriteValue("HANGAR", "radiostate", "on");
+                            Function.Call(Hash.SET_MOBILE_RADIO_ENABLED_DURING_GAMEPLAY, true);
+                            Function.Call(Hash.SET_RADIO_TO_STATION_NAME, "RADIO_01_CLASS_ROCK");
+                        }
+                        else
+                        {
+                            ini.IniWriteValue("HANGAR", "radiostate", "off");
+                            Function.Call(Hash.SET_MOBILE_RADIO_ENABLED_DURING_GAMEPLAY, false);
+                            Function.Call(Hash.SET_RADIO_TO_STATION_NAME, "OFF");
+                            Function.Call(Hash.SET_USER_RADIO_CONTROL_ENABLED, 1);
+                        }
+                    }
+                    if (Game.Player.Character.IsOnFoot && Game.Player.Character.IsInRangeOf(new Vector3(-1237.571f, -3008.748f, -42.868f), 1.0f) && radiostate == "off")
+                    {
+                        DisplayHelpTextThisFrame("Press ~INPUT_CONTEXT~ to turn on the radio.");
+                    }
+                    if (Game.Player.Character.IsOnFoot && Game.Player.Character.IsInRangeOf(new Vector3(-1237.571f, -3008.748f, -42.868f), 1.0f) && radiostate == "on")
+                    {
+                        DisplayHelpTextThisFrame("Press ~INPUT_CONTEXT~ to turn off the radio.~n~Press ~INPUT_VEH_RADIO_WHEEL~ to change the channel.");
+                    }
+                    if (Game.Player.Character.IsInRangeOf(new Vector3(-1235.593f, -3010.824f, -42.868f), 14f) && Game.Player.Character.IsOnFoot && Game.Player.Character.IsInRangeOf(new Vector3(-1237.571f, -3008.748f, -42.868f), 1.0f) && radiostate == "on")
+                    {
+                        Function.Call(Hash.SET_USER_RADIO_CONTROL_ENABLED, 1);
+                    }
+                    if (Game.Player.Character.IsInRangeOf(new Vector3(-1235.593f, -3010.824f, -42.868f), 14f) && Game.Player.Character.IsOnFoot && Game.Player.Character.IsInRangeOf(new Vector3(-1237.571f, -3008.748f, -42.868f), 1.0f) == false && radiostate == "on")
+                    {
+                        Function.Call(Hash.SET_USER_RADIO_CONTROL_ENABLED, 0);
+                    }
+                }
+            }
+            if (Game.Player.Character.IsInRangeOf(new Vector3(-1235.593f, -3010.824f, -42.868f), 30f) == false && radiostate == "on")
+            {
+                ini.IniWriteValue("HANGAR", "radiostate", "off");
+                Function.Call(Hash.SET_MOBILE_RADIO_ENABLED_DURING_GAMEPLAY, false);
+                Function.Call(Hash.SET_RADIO_TO_STATION_NAME, "OFF");
+                Function.Call(Hash.SET_USER_RADIO_CONTROL_ENABLED, 1);
+            }
+        }
+    }
+}
