@@ -156,30 +156,6 @@ namespace TV
             }
         }
     }
-    public class IniTV
-    {
-        public string path;
-
-        [DllImport("kernel32")]
-        private static extern long WritePrivateProfileString(string section, string key, string val, string filePath);
-        [DllImport("kernel32")]
-        private static extern int GetPrivateProfileString(string section, string key, string def, StringBuilder retVal, int size, string filePath);
-
-        public IniTV(string INIPath)
-        {
-            path = INIPath;
-        }
-        public void IniWriteValue(string Section, string Key, string Value)
-        {
-            WritePrivateProfileString(Section, Key, Value, this.path);
-        }
-        public string IniReadValue(string Section, string Key)
-        {
-            StringBuilder stringBuilder = new StringBuilder(255);
-            GetPrivateProfileString(Section, Key, "", stringBuilder, 255, this.path);
-            return stringBuilder.ToString();
-        }
-    }
 }
 //*Radio 1*
 namespace RADIO
