@@ -194,13 +194,13 @@ namespace RADIO
                         if (radiostate == "off")
                         {
                             ini.IniWriteValue("CLUBHOUSE01RADIO", "radiostate", "on");
-                            Function.Call(Hash.SET_USER_RADIO_CONTROL_ENABLED, true);
+                            Function.Call(Hash.SET_MOBILE_RADIO_ENABLED_DURING_GAMEPLAY, true);
                             Function.Call(Hash.SET_RADIO_TO_STATION_NAME, "RADIO_01_CLASS_ROCK");
                         }
                         else
                         {
                             ini.IniWriteValue("CLUBHOUSE01RADIO", "radiostate", "off");
-                            Function.Call(Hash.SET_USER_RADIO_CONTROL_ENABLED, false);
+                            Function.Call(Hash.SET_MOBILE_RADIO_ENABLED_DURING_GAMEPLAY, false);
                             Function.Call(Hash.SET_RADIO_TO_STATION_NAME, "OFF");
                             Function.Call(Hash.SET_USER_RADIO_CONTROL_ENABLED, 1);
                         }
@@ -233,7 +233,7 @@ namespace RADIO
                 if (radiostate == "on")
                 {
                     ini.IniWriteValue("CLUBHOUSE01RADIO", "radiostate", "off");
-                    Function.Call(Hash.SET_USER_RADIO_CONTROL_ENABLED, false);
+                    Function.Call(Hash.SET_MOBILE_RADIO_ENABLED_DURING_GAMEPLAY, false);
                     Function.Call(Hash.SET_RADIO_TO_STATION_NAME, "OFF");
                     Function.Call(Hash.SET_USER_RADIO_CONTROL_ENABLED, 1);
                 }
