@@ -69,12 +69,6 @@ namespace TVRADIONEW.Tests
             return new IniTV(@"scripts\TVRADIONEW\" + tv.File).IniReadValue(tv.Section, key);
         }
 
-        void SwitchOn()
-        {
-            Press(GTA.Control.Context);
-            Host.Frame();
-        }
-
         [Theory]
         [MemberData(nameof(Scripts))]
         public void SwitchesOnAndOffAtTheTv(string script)
@@ -122,7 +116,8 @@ namespace TVRADIONEW.Tests
         public void SwitchesOffWhenThePlayerLeaves(string script)
         {
             EnterRoom(script);
-            SwitchOn();
+            Press(GTA.Control.Context);
+            Host.Frame();
             Assert.Equal("on", Read("tvstage2"));
 
             GoTo(Beside(tv.Spot, 40f));

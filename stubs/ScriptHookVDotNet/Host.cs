@@ -25,13 +25,12 @@ namespace GTA
         }
 
         // Creates once every non-abstract Script of the assembly, as ScriptHookVDotNet does with a scripts .dll.
-        public static IList<Script> Load(Assembly assembly)
+        public static void Load(Assembly assembly)
         {
             foreach (Type type in assembly.GetTypes().Where(t => t.IsSubclassOf(typeof(Script)) && !t.IsAbstract))
             {
                 scripts.Add((Script)Activator.CreateInstance(type));
             }
-            return scripts;
         }
 
         // One frame: each script's Tick once; a control pressed before it is just pressed in it only.

@@ -91,12 +91,8 @@ int GetPrivateProfileString(const char *section, const char *key, const char *de
             break;
     }
     if (!found) {
-        found = def ? def : "";
+        found = def;
         len = strlen(found);
-    }
-    if (size <= 0) {
-        free(text);
-        return 0;
     }
     if (len > (size_t)size - 1)
         len = (size_t)size - 1;
