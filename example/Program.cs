@@ -73,7 +73,7 @@ static class Program
             NativeState.HelpText ?? "-",
             NativeState.TvChannel,
             NativeState.RenderTargets.Count > 0 ? string.Join(",", NativeState.RenderTargets.Keys) : "-",
-            NativeState.TvAudioEntity != null ? NativeState.TvAudioEntity.ModelName : "-",
+            NativeState.TvAudioEntity != null && NativeState.TvChannel != -1 ? NativeState.TvAudioEntity.ModelName : "-",
             NativeState.TvDrawn ? "yes" : "no",
             NativeState.RadioStation ?? "-",
             NativeState.MobileRadio ? "on" : "off",

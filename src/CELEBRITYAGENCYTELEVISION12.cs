@@ -60,12 +60,12 @@ namespace TV
 
                 GTA.Native.Function.Call(GTA.Native.Hash.RELEASE_NAMED_RENDERTARGET, "tvscreen");
 
-                GTA.Game.Player.Character.Position = new GTA.Math.Vector3(x, y, z - 1);
-
                 if (Game.Player.Character.IsInRangeOf(new Vector3(398.5177f, -56.6617f, 111.963f), 14))
                 {
                     ini.IniWriteValue("CELEBRITYTELEVISION01", "tvloaded", "yes");
                 }
+
+                GTA.Game.Player.Character.Position = new GTA.Math.Vector3(x, y, z - 1);
             }
             if (!Game.Player.Character.IsInRangeOf(new Vector3(398.5177f, -56.6617f, 111.963f), 30))
             {
@@ -77,6 +77,8 @@ namespace TV
                     {
                         ini.IniWriteValue("CELEBRITYTELEVISION01", "tvstage", "off");
                         ini.IniWriteValue("CELEBRITYTELEVISION01", "tvstage2", "off");
+                        GTA.Native.Function.Call(GTA.Native.Hash.RELEASE_NAMED_RENDERTARGET, "tvscreen");
+                        GTA.Native.Function.Call(GTA.Native.Hash.SET_TV_CHANNEL, -1);
                     }
 
                     if (entities.Length > 500)
@@ -129,6 +131,7 @@ namespace TV
                     Script.Wait(500);
 
                     GTA.Native.Function.Call(GTA.Native.Hash.RELEASE_NAMED_RENDERTARGET, "tvscreen");
+                    GTA.Native.Function.Call(GTA.Native.Hash.SET_TV_CHANNEL, -1);
 
                     ini.IniWriteValue("CELEBRITYTELEVISION01", "tvstage2", "off");
                 }

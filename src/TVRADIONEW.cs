@@ -54,11 +54,11 @@ namespace TV
 		        Native.Function.Call(Native.Hash.SET_TEXT_RENDER_ID, this.rendertargetid);
 		        Native.Function.Call((Native.Hash)0xFDDC2B4ED3C69DF0, 0.5, 0.5, 1.0, 1.0, 0.0, 255, 255, 255, 255);
 		        Native.Function.Call((Native.Hash)0xE9F6FFE837354DD4, "ex_tvscreen");
-		        Game.Player.Character.Position = new Vector3(this.x, this.y, this.z - 1.0f);
 		        if (Game.Player.Character.IsInRangeOf(new Vector3(-1373.375f, -476.736f, 72.0421f), 14.0f))
 		        {
 		            this.ini.IniWriteValue("MBWOFFICETVRADIO", "tvloaded", "yes");
 		        }
+		        Game.Player.Character.Position = new Vector3(this.x, this.y, this.z - 1.0f);
 		    }
 		    if (!Game.Player.Character.IsInRangeOf(new Vector3(-1373.375f, -476.736f, 72.0421f), 30.0f))
 		    {
@@ -69,6 +69,8 @@ namespace TV
 		            {
 		                this.ini.IniWriteValue("MBWOFFICETVRADIO", "tvstage", "off");
 		                this.ini.IniWriteValue("MBWOFFICETVRADIO", "tvstage2", "off");
+		                Native.Function.Call((Native.Hash)0xE9F6FFE837354DD4, "ex_tvscreen");
+		                Native.Function.Call(Native.Hash.SET_TV_CHANNEL, -1);
 		            }
 		            if (ent.Length > 500)
 		            {
@@ -114,6 +116,7 @@ namespace TV
 		        {
 		            Script.Wait(500);
 		            Native.Function.Call((Native.Hash)0xE9F6FFE837354DD4, "ex_tvscreen");
+		            Native.Function.Call(Native.Hash.SET_TV_CHANNEL, -1);
 		            this.ini.IniWriteValue("MBWOFFICETVRADIO", "tvstage2", "off");
 		        }
 		        if (tvstage == "off")

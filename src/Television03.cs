@@ -52,12 +52,12 @@ namespace TV
                 Function.Call(Hash.DRAW_TV_CHANNEL, 0.5, 0.5, 1.0, 1.0, 0.0, 255, 255, 255, 255);
                 Function.Call(Hash.RELEASE_NAMED_RENDERTARGET, "tv_flat_01");
 
-                Game.Player.Character.Position = new Vector3(x, y, z - 1f);
-
                 if (Game.Player.Character.IsInRangeOf(new Vector3(364.13f, 4839.77f, -58.99f), 14f))
                 {
                     ini.IniWriteValue("FACILITYTELEVISION", "tvloaded", "yes");
                 }
+
+                Game.Player.Character.Position = new Vector3(x, y, z - 1f);
             }
 
             if (!Game.Player.Character.IsInRangeOf(new Vector3(364.13f, 4839.77f, -58.99f), 30f))
@@ -69,6 +69,8 @@ namespace TV
                     {
                         ini.IniWriteValue("FACILITYTELEVISION", "tvstage", "off");
                         ini.IniWriteValue("FACILITYTELEVISION", "tvstage2", "off");
+                        Function.Call(Hash.RELEASE_NAMED_RENDERTARGET, "tv_flat_01");
+                        Function.Call(Hash.SET_TV_CHANNEL, -1);
                     }
                     if (entities.Length > 500)
                     {
@@ -115,6 +117,7 @@ namespace TV
                 {
                     Script.Wait(500);
                     Function.Call(Hash.RELEASE_NAMED_RENDERTARGET, "tv_flat_01");
+                    Function.Call(Hash.SET_TV_CHANNEL, -1);
                     ini.IniWriteValue("FACILITYTELEVISION", "tvstage2", "off");
                 }
 

@@ -52,12 +52,12 @@ namespace TV
                 Function.Call(Hash.DRAW_TV_CHANNEL, 0.5, 0.5, 1.0, 1.0, 0.0, 255, 255, 255, 255);
                 Function.Call(Hash.RELEASE_NAMED_RENDERTARGET, "tvscreen");
 
-                Game.Player.Character.Position = new Vector3(x, y, z - 1f);
-
                 if (Game.Player.Character.IsInRangeOf(new Vector3(-142.84f, -605.005f, 167.594f), 14f))
                 {
                     ini.IniWriteValue("MODGARAGETELEVISION", "tvloaded", "yes");
                 }
+
+                Game.Player.Character.Position = new Vector3(x, y, z - 1f);
             }
 
             if (!Game.Player.Character.IsInRangeOf(new Vector3(-142.84f, -605.005f, 167.594f), 30f))
@@ -69,6 +69,8 @@ namespace TV
                     {
                         ini.IniWriteValue("MODGARAGETELEVISION", "tvstage", "off");
                         ini.IniWriteValue("MODGARAGETELEVISION", "tvstage2", "off");
+                        Function.Call(Hash.RELEASE_NAMED_RENDERTARGET, "tvscreen");
+                        Function.Call(Hash.SET_TV_CHANNEL, -1);
                     }
                     if (entities.Length > 500)
                     {
@@ -115,6 +117,7 @@ namespace TV
                 {
                     Script.Wait(500);
                     Function.Call(Hash.RELEASE_NAMED_RENDERTARGET, "tvscreen");
+                    Function.Call(Hash.SET_TV_CHANNEL, -1);
                     ini.IniWriteValue("MODGARAGETELEVISION", "tvstage2", "off");
                 }
 

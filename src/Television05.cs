@@ -52,12 +52,12 @@ namespace TV
                 Function.Call(Hash.DRAW_TV_CHANNEL, 0.5, 0.5, 1.0, 1.0, 0.0, 255, 255, 255, 255);
                 Function.Call(Hash.RELEASE_NAMED_RENDERTARGET, "ex_tvscreen");
 
-                Game.Player.Character.Position = new Vector3(x, y, z - 1f);
-
                 if (Game.Player.Character.IsInRangeOf(new Vector3(-138.479f, -640.187f, 168.82f), 14f))
                 {
                     ini.IniWriteValue("ATOFFICETVRADIO", "tvloaded", "yes");
                 }
+
+                Game.Player.Character.Position = new Vector3(x, y, z - 1f);
             }
 
             if (!Game.Player.Character.IsInRangeOf(new Vector3(-138.479f, -640.187f, 168.82f), 30f))
@@ -69,6 +69,8 @@ namespace TV
                     {
                         ini.IniWriteValue("ATOFFICETVRADIO", "tvstage", "off");
                         ini.IniWriteValue("ATOFFICETVRADIO", "tvstage2", "off");
+                        Function.Call(Hash.RELEASE_NAMED_RENDERTARGET, "ex_tvscreen");
+                        Function.Call(Hash.SET_TV_CHANNEL, -1);
                     }
                     if (entities.Length > 500)
                     {
@@ -115,6 +117,7 @@ namespace TV
                 {
                     Script.Wait(500);
                     Function.Call(Hash.RELEASE_NAMED_RENDERTARGET, "ex_tvscreen");
+                    Function.Call(Hash.SET_TV_CHANNEL, -1);
                     ini.IniWriteValue("ATOFFICETVRADIO", "tvstage2", "off");
                 }
 

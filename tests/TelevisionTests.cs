@@ -106,6 +106,7 @@ namespace TVRADIONEW.Tests
             Host.Frame();
             Assert.Equal("off", Read("tvstage2"));
             Assert.False(NativeState.RenderTargets.ContainsKey(tv.RenderTarget));
+            Assert.Equal(-1, NativeState.TvChannel);
             Host.Frame();
             Assert.False(NativeState.TvDrawn);
             Assert.Equal(TurnOn, NativeState.HelpText);
@@ -124,6 +125,7 @@ namespace TVRADIONEW.Tests
             Host.Frame();
             Assert.Equal("off", Read("tvstage"));
             Assert.Equal("off", Read("tvstage2"));
+            Assert.Equal(-1, NativeState.TvChannel);
         }
 
         [Theory]
@@ -133,15 +135,13 @@ namespace TVRADIONEW.Tests
             EnterRoom(script);
             new IniTV(@"scripts\TVRADIONEW\" + tv.File).IniWriteValue(tv.Section, "tvloaded", "no");
 
-            GoTo(Beside(tv.Spot, 100f));
+            Vector3 away = Beside(tv.Spot, 100f);
+            GoTo(away);
             Host.Frame();
-            Assert.Equal("no", Read("tvloaded"));
-
-            GoTo(tv.Spot);
+            Assert.Equal("yes", Read("tvloaded"));
             Host.Frame();
             Vector3 at = Game.Player.Character.Position;
-            Assert.Equal(new[] { tv.Spot.X, tv.Spot.Y, tv.Spot.Z - 1f }, new[] { at.X, at.Y, at.Z });
-            Assert.Equal("yes", Read("tvloaded"));
+            Assert.Equal(new[] { away.X, away.Y, away.Z - 1f }, new[] { at.X, at.Y, at.Z });
         }
 
         [Fact]

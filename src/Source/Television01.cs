@@ -65,11 +65,11 @@ namespace TV
                 Function.Call(Hash.SET_TEXT_RENDER_ID, rendertargetid);
                 Function.Call(Hash.DRAW_TV_CHANNEL, 0.5, 0.5, 1d, 1d, 0d, 255, 255, 255, 255);
                 Function.Call(Hash.RELEASE_NAMED_RENDERTARGET, "tvscreen");
-                Game.Player.Character.Position = new Vector3(x, y, z - 1f);
                 if (Game.Player.Character.IsInRangeOf(new Vector3(1123.8163f, -3147.47f, -37.0639f), 14f))
                 {
                     ini.IniWriteValue("CLUBHOUSE01TV", "tvloaded", "yes");
                 }
+                Game.Player.Character.Position = new Vector3(x, y, z - 1f);
             }
             if (!Game.Player.Character.IsInRangeOf(new Vector3(1123.8163f, -3147.47f, -37.0639f), 30f))
             {
@@ -80,6 +80,8 @@ namespace TV
                     {
                         ini.IniWriteValue("CLUBHOUSE01TV", "tvstage", "off");
                         ini.IniWriteValue("CLUBHOUSE01TV", "tvstage2", "off");
+                        Function.Call(Hash.RELEASE_NAMED_RENDERTARGET, "tvscreen");
+                        Function.Call(Hash.SET_TV_CHANNEL, -1);
                     }
                     if (dettachments.Length > 500)
                         dettachments[i].Delete();
@@ -122,6 +124,7 @@ namespace TV
                         {
                             Script.Wait(500);
                             Function.Call(Hash.RELEASE_NAMED_RENDERTARGET, "tvscreen");
+                            Function.Call(Hash.SET_TV_CHANNEL, -1);
                             ini.IniWriteValue("CLUBHOUSE01TV", "tvstage2", "off");
                         }
                         if (televisionStage == "off" && Game.Player.Character.IsOnFoot && Game.Player.Character.IsInRangeOf(new Vector3(1123.8163f, -3147.47f, -37.0639f), 1f))

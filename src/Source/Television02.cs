@@ -53,11 +53,11 @@ namespace TV
                 Function.Call(Hash.SET_TEXT_RENDER_ID, rendertargetid);
                 Function.Call(Hash.DRAW_TV_CHANNEL, 0.5, 0.5, 1d, 1d, 0d, 255, 255, 255, 255);
                 Function.Call(Hash.RELEASE_NAMED_RENDERTARGET, "tvscreen");
-                Game.Player.Character.Position = new Vector3(x, y, z - 1f);
                 if (Game.Player.Character.IsInRangeOf(new Vector3(1010.009f, -3164.361f, -34.077f), 14f))
                 {
                     ini.IniWriteValue("CLUBHOUSE02TV", "tvloaded", "yes");
                 }
+                Game.Player.Character.Position = new Vector3(x, y, z - 1f);
             }
             if (!Game.Player.Character.IsInRangeOf(new Vector3(1010.009f, -3164.361f, -34.077f), 30f))
             {
@@ -68,6 +68,8 @@ namespace TV
                     {
                         ini.IniWriteValue("CLUBHOUSE02TV", "tvstage", "off");
                         ini.IniWriteValue("CLUBHOUSE02TV", "tvstage2", "off");
+                        Function.Call(Hash.RELEASE_NAMED_RENDERTARGET, "tvscreen");
+                        Function.Call(Hash.SET_TV_CHANNEL, -1);
                     }
                     if (dettachments.Length > 500)
                         dettachments[i].Delete();
@@ -110,6 +112,7 @@ namespace TV
                         {
                             Script.Wait(500);
                             Function.Call(Hash.RELEASE_NAMED_RENDERTARGET, "tvscreen");
+                            Function.Call(Hash.SET_TV_CHANNEL, -1);
                             ini.IniWriteValue("CLUBHOUSE02TV", "tvstage2", "off");
                         }
                         if (televisionStage == "off" && Game.Player.Character.IsOnFoot && Game.Player.Character.IsInRangeOf(new Vector3(1010.009f, -3164.361f, -34.077f), 1f))

@@ -60,12 +60,12 @@ namespace TV
 
                 GTA.Native.Function.Call(GTA.Native.Hash.RELEASE_NAMED_RENDERTARGET, "tv_flat_01");
 
-                GTA.Game.Player.Character.Position = new GTA.Math.Vector3(x, y, z - 1);
-
                 if (Game.Player.Character.IsInRangeOf(new Vector3(-1235.593f, -3010.824f, -42.868f), 14))
                 {
                     ini.IniWriteValue("HANGARTELEVISION", "tvloaded", "yes");
                 }
+
+                GTA.Game.Player.Character.Position = new GTA.Math.Vector3(x, y, z - 1);
             }
             if (!Game.Player.Character.IsInRangeOf(new Vector3(-1235.593f, -3010.824f, -42.868f), 30))
             {
@@ -77,6 +77,8 @@ namespace TV
                     {
                         ini.IniWriteValue("HANGARTELEVISION", "tvstage", "off");
                         ini.IniWriteValue("HANGARTELEVISION", "tvstage2", "off");
+                        GTA.Native.Function.Call(GTA.Native.Hash.RELEASE_NAMED_RENDERTARGET, "tv_flat_01");
+                        GTA.Native.Function.Call(GTA.Native.Hash.SET_TV_CHANNEL, -1);
                     }
 
                     if (entities.Length > 500)
@@ -129,6 +131,7 @@ namespace TV
                     Script.Wait(500);
 
                     GTA.Native.Function.Call(GTA.Native.Hash.RELEASE_NAMED_RENDERTARGET, "tv_flat_01");
+                    GTA.Native.Function.Call(GTA.Native.Hash.SET_TV_CHANNEL, -1);
 
                     ini.IniWriteValue("HANGARTELEVISION", "tvstage2", "off");
                 }

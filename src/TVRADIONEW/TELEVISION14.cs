@@ -60,12 +60,12 @@ namespace TV
 
                 GTA.Native.Function.Call(GTA.Native.Hash.RELEASE_NAMED_RENDERTARGET, "tvscreen");
 
-                GTA.Game.Player.Character.Position = new GTA.Math.Vector3(x, y, z - 1);
-
                 if (Game.Player.Character.IsInRangeOf(new Vector3(970.683f, 75.0323f, 116.1619f), 14))
                 {
                     ini.IniWriteValue("PENTHOUSETELEVISION", "tvloaded", "yes");
                 }
+
+                GTA.Game.Player.Character.Position = new GTA.Math.Vector3(x, y, z - 1);
             }
             if (!Game.Player.Character.IsInRangeOf(new Vector3(970.683f, 75.0323f, 116.1619f), 30))
             {
@@ -77,6 +77,8 @@ namespace TV
                     {
                         ini.IniWriteValue("PENTHOUSETELEVISION", "tvstage", "off");
                         ini.IniWriteValue("PENTHOUSETELEVISION", "tvstage2", "off");
+                        GTA.Native.Function.Call(GTA.Native.Hash.RELEASE_NAMED_RENDERTARGET, "tvscreen");
+                        GTA.Native.Function.Call(GTA.Native.Hash.SET_TV_CHANNEL, -1);
                     }
 
                     if (entities.Length > 500)
@@ -129,6 +131,7 @@ namespace TV
                     Script.Wait(500);
 
                     GTA.Native.Function.Call(GTA.Native.Hash.RELEASE_NAMED_RENDERTARGET, "tvscreen");
+                    GTA.Native.Function.Call(GTA.Native.Hash.SET_TV_CHANNEL, -1);
 
                     ini.IniWriteValue("PENTHOUSETELEVISION", "tvstage2", "off");
                 }

@@ -39,7 +39,7 @@ namespace TV
 				x = Game.Player.Character.Position.X;
 				y = Game.Player.Character.Position.Y;
 				z = Game.Player.Character.Position.Z;
-				Game.Player.Character.Position = new Vector3(-73.100f, -816.800f, 243.388f);
+				Game.Player.Character.Position = new Vector3(-1567.102f, -580.0904f, 108.5229f);
 				Script.Wait(2500);
 				if (!Function.Call<bool>(Hash.IS_NAMED_RENDERTARGET_REGISTERED, "ex_tvscreen"))
 				{
@@ -54,11 +54,11 @@ namespace TV
 				Function.Call(Hash.SET_TEXT_RENDER_ID, rendertargetid);
 				Function.Call(Hash._DRAW_TV_CHANNEL, 0.5, 0.5, 1.0, 1.0, 0.0, 255, 255, 255, 255);
 				Function.Call(Hash.RELEASE_NAMED_RENDERTARGET, "ex_tvscreen");
-				Game.Player.Character.Position = new Vector3(x, y, z - 1.000f);
 				if (Game.Player.Character.IsInRangeOf(new Vector3(-1567.102f, -580.0904f, 108.5229f), 14f))
 				{
 					ini.IniWriteValue("LBOFFICETVRADIO", "tvloaded", "yes");
 				}
+				Game.Player.Character.Position = new Vector3(x, y, z - 1.000f);
 			}
 
 			if (!Game.Player.Character.IsInRangeOf(new Vector3(-1567.102f, -580.0904f, 108.5229f), 30f))
@@ -70,6 +70,8 @@ namespace TV
 					{
 						ini.IniWriteValue("LBOFFICETVRADIO", "tvstage", "off");
 						ini.IniWriteValue("LBOFFICETVRADIO", "tvstage2", "off");
+						Function.Call(Hash.RELEASE_NAMED_RENDERTARGET, "ex_tvscreen");
+						Function.Call(Hash.SET_TV_CHANNEL, -1);
 					}
 					if (nbot1.Length > 500)
 					{
@@ -112,6 +114,7 @@ namespace TV
 				{
 					Script.Wait(500);
 					Function.Call(Hash.RELEASE_NAMED_RENDERTARGET, "ex_tvscreen");
+					Function.Call(Hash.SET_TV_CHANNEL, -1);
 					ini.IniWriteValue("LBOFFICETVRADIO", "tvstage2", "off");
 				}
 

@@ -54,11 +54,11 @@ namespace TV
 				Function.Call(Hash.SET_TEXT_RENDER_ID, rendertargetid);
 				Function.Call(Hash._DRAW_TV_CHANNEL, 0.5, 0.5, 1.0, 1.0, 0.0, 255, 255, 255, 255);
 				Function.Call(Hash.RELEASE_NAMED_RENDERTARGET, "tvscreen");
-				Game.Player.Character.Position = new Vector3(x, y, z - 1.000f);
 				if (Game.Player.Character.IsInRangeOf(new Vector3(-1574.201f, -586.601f, 105.795f), 14f))
 				{
 					ini.IniWriteValue("MODGARAGETELEVISION", "tvloaded", "yes");
 				}
+				Game.Player.Character.Position = new Vector3(x, y, z - 1.000f);
 			}
 
 			if (!Game.Player.Character.IsInRangeOf(new Vector3(-1574.201f, -586.601f, 105.795f), 30f))
@@ -70,6 +70,8 @@ namespace TV
 					{
 						ini.IniWriteValue("MODGARAGETELEVISION", "tvstage", "off");
 						ini.IniWriteValue("MODGARAGETELEVISION", "tvstage2", "off");
+						Function.Call(Hash.RELEASE_NAMED_RENDERTARGET, "tvscreen");
+						Function.Call(Hash.SET_TV_CHANNEL, -1);
 					}
 					if (nbot1.Length > 500)
 					{
@@ -112,6 +114,7 @@ namespace TV
 				{
 					Script.Wait(500);
 					Function.Call(Hash.RELEASE_NAMED_RENDERTARGET, "tvscreen");
+					Function.Call(Hash.SET_TV_CHANNEL, -1);
 					ini.IniWriteValue("MODGARAGETELEVISION", "tvstage2", "off");
 				}
 

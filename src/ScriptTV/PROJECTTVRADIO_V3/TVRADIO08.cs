@@ -54,11 +54,11 @@ namespace TV
 				Function.Call(Hash.SET_TEXT_RENDER_ID, rendertargetid);
 				Function.Call(Hash._DRAW_TV_CHANNEL, 0.5, 0.5, 1.0, 1.0, 0.0, 255, 255, 255, 255);
 				Function.Call(Hash.RELEASE_NAMED_RENDERTARGET, "ex_tvscreen");
-				Game.Player.Character.Position = new Vector3(x, y, z - 1.000f);
 				if (Game.Player.Character.IsInRangeOf(new Vector3(-69.9073f, -808.3442f, 243.3859f), 14f))
 				{
 					ini.IniWriteValue("MBTOFFICETVRADIO", "tvloaded", "yes");
 				}
+				Game.Player.Character.Position = new Vector3(x, y, z - 1.000f);
 			}
 
 			if (!Game.Player.Character.IsInRangeOf(new Vector3(-69.9073f, -808.3442f, 243.3859f), 30f))
@@ -70,6 +70,8 @@ namespace TV
 					{
 						ini.IniWriteValue("MBTOFFICETVRADIO", "tvstage", "off");
 						ini.IniWriteValue("MBTOFFICETVRADIO", "tvstage2", "off");
+						Function.Call(Hash.RELEASE_NAMED_RENDERTARGET, "ex_tvscreen");
+						Function.Call(Hash.SET_TV_CHANNEL, -1);
 					}
 					if (nbot1.Length > 500)
 					{
@@ -112,6 +114,7 @@ namespace TV
 				{
 					Script.Wait(500);
 					Function.Call(Hash.RELEASE_NAMED_RENDERTARGET, "ex_tvscreen");
+					Function.Call(Hash.SET_TV_CHANNEL, -1);
 					ini.IniWriteValue("MBTOFFICETVRADIO", "tvstage2", "off");
 				}
 

@@ -56,8 +56,8 @@ namespace TV
                 Function.Call(Hash.SET_TEXT_RENDER_ID, rendertargetid);
                 Function.Call(Hash.DRAW_TV_CHANNEL, 0.5, 0.5, 1d, 1d, 0d, 255, 255, 255, 255);
                 Function.Call(Hash.RELEASE_NAMED_RENDERTARGET, "tvscreen");
-                Game.Player.Character.Position = new Vector3(x, y, z - 1f);
                 if (Game.Player.Character.IsInRangeOf(new Vector3(374.4588f, -68.1052f, 111.9629f), 14f)) { ini.IniWriteValue("CELEBRITYTELEVISION02", "tvloaded", "yes"); }
+                Game.Player.Character.Position = new Vector3(x, y, z - 1f);
             }
 
             if (Game.Player.Character.IsInRangeOf(new Vector3(374.4588f, -68.1052f, 111.9629f), 30f))
@@ -72,6 +72,8 @@ namespace TV
                     {
                         ini.IniWriteValue("CELEBRITYTELEVISION02", "tvstage", "off");
                         ini.IniWriteValue("CELEBRITYTELEVISION02", "tvstage2", "off");
+                        Function.Call(Hash.RELEASE_NAMED_RENDERTARGET, "tvscreen");
+                        Function.Call(Hash.SET_TV_CHANNEL, -1);
                     }
                     if (array.Length > 500) { array[i].Delete(); }
                 }
@@ -121,6 +123,7 @@ namespace TV
                     {
                         GTA.Script.Wait(500);
                         Function.Call(Hash.RELEASE_NAMED_RENDERTARGET, "tvscreen");
+                        Function.Call(Hash.SET_TV_CHANNEL, -1);
                         ini.IniWriteValue("CELEBRITYTELEVISION02", "tvstage2", "off");
                     }
 
