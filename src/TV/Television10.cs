@@ -42,19 +42,19 @@ namespace TV
 		        this.z = Game.Player.Character.Position.Z;
 		        Game.Player.Character.Position = new Vector3(-65.576f, -825.575f, 285.595f);
 		        Wait(2500);
-		        if (!Native.Function.Call<bool>((Native.Hash)0x78DCDC15C9F116B4, "tvscreen"))
+		        if (!Native.Function.Call<bool>(Native.Hash.IS_NAMED_RENDERTARGET_REGISTERED, "tvscreen"))
 		        {
 		            Native.Function.Call(Native.Hash.REGISTER_NAMED_RENDERTARGET, "tvscreen", false);
 		        }
-		        if (!Native.Function.Call<bool>((Native.Hash)0x113750538FA31298, "tvscreen"))
+		        if (!Native.Function.Call<bool>(Native.Hash.IS_NAMED_RENDERTARGET_LINKED, "tvscreen"))
 		        {
 		            Native.Function.Call(Native.Hash.LINK_NAMED_RENDERTARGET, 1036195894u);
 		            this.rendertargetid = Native.Function.Call<int>(Native.Hash.GET_NAMED_RENDERTARGET_RENDER_ID, "tvscreen");
 		        }
 		        Native.Function.Call(Native.Hash.SET_TV_CHANNEL, 0);
 		        Native.Function.Call(Native.Hash.SET_TEXT_RENDER_ID, this.rendertargetid);
-		        Native.Function.Call((Native.Hash)0xFDDC2B4ED3C69DF0, 0.5, 0.5, 1.0, 1.0, 0.0, 255, 255, 255, 255);
-		        Native.Function.Call((Native.Hash)0xE9F6FFE837354DD4, "tvscreen");
+		        Native.Function.Call(Native.Hash.DRAW_TV_CHANNEL, 0.5, 0.5, 1.0, 1.0, 0.0, 255, 255, 255, 255);
+		        Native.Function.Call(Native.Hash.RELEASE_NAMED_RENDERTARGET, "tvscreen");
 		        if (Game.Player.Character.IsInRangeOf(new Vector3(-66.415f, -826.967f, 285.595f), 14.0f))
 		        {
 		            this.ini.IniWriteValue("MODGARAGETELEVISION", "tvloaded", "yes");
@@ -70,7 +70,7 @@ namespace TV
 		            {
 		                this.ini.IniWriteValue("MODGARAGETELEVISION", "tvstage", "off");
 		                this.ini.IniWriteValue("MODGARAGETELEVISION", "tvstage2", "off");
-		                Native.Function.Call((Native.Hash)0xE9F6FFE837354DD4, "tvscreen");
+		                Native.Function.Call(Native.Hash.RELEASE_NAMED_RENDERTARGET, "tvscreen");
 		                Native.Function.Call(Native.Hash.SET_TV_CHANNEL, -1);
 		            }
 		            if (ent.Length > 500)
@@ -101,22 +101,22 @@ namespace TV
 		        {
 		            Native.Function.Call(Native.Hash.SET_TV_CHANNEL, 0);
 		            Script.Wait(500);
-		            if (!Native.Function.Call<bool>((Native.Hash)0x78DCDC15C9F116B4, "tvscreen"))
+		            if (!Native.Function.Call<bool>(Native.Hash.IS_NAMED_RENDERTARGET_REGISTERED, "tvscreen"))
 		            {
 		                Native.Function.Call(Native.Hash.REGISTER_NAMED_RENDERTARGET, "tvscreen", false);
 		            }
-		            if (!Native.Function.Call<bool>((Native.Hash)0x113750538FA31298, "tvscreen"))
+		            if (!Native.Function.Call<bool>(Native.Hash.IS_NAMED_RENDERTARGET_LINKED, "tvscreen"))
 		            {
 		                Native.Function.Call(Native.Hash.LINK_NAMED_RENDERTARGET, 1036195894u);
 		                this.rendertargetid = Native.Function.Call<int>(Native.Hash.GET_NAMED_RENDERTARGET_RENDER_ID, "tvscreen");
 		            }
-		            Native.Function.Call((Native.Hash)0x845BAD77CC770633, prop[p]);
+		            Native.Function.Call(Native.Hash.ATTACH_TV_AUDIO_TO_ENTITY, prop[p]);
 		            this.ini.IniWriteValue("MODGARAGETELEVISION", "tvstage2", "on");
 		        }
 		        if (Game.Player.Character.IsInRangeOf(new Vector3(-66.415f, -826.967f, 285.595f), 14.0f) && tvstage == "off" && tvstage2 == "on")
 		        {
 		            Script.Wait(500);
-		            Native.Function.Call((Native.Hash)0xE9F6FFE837354DD4, "tvscreen");
+		            Native.Function.Call(Native.Hash.RELEASE_NAMED_RENDERTARGET, "tvscreen");
 		            Native.Function.Call(Native.Hash.SET_TV_CHANNEL, -1);
 		            this.ini.IniWriteValue("MODGARAGETELEVISION", "tvstage2", "off");
 		        }
@@ -131,8 +131,8 @@ namespace TV
 		        {
 		            this.rendertargetid = Native.Function.Call<int>(Native.Hash.GET_NAMED_RENDERTARGET_RENDER_ID, "tvscreen");
 		            Native.Function.Call(Native.Hash.SET_TEXT_RENDER_ID, this.rendertargetid);
-		            Native.Function.Call((Native.Hash)0xFDDC2B4ED3C69DF0, 0.5, 0.5, 1.0, 1.0, 0.0, 255, 255, 255, 255);
-		            Native.Function.Call((Native.Hash)0x873FA65C778AD970, false);
+		            Native.Function.Call(Native.Hash.DRAW_TV_CHANNEL, 0.5, 0.5, 1.0, 1.0, 0.0, 255, 255, 255, 255);
+		            Native.Function.Call(Native.Hash.ENABLE_MOVIE_SUBTITLES, false);
 		        }
 		        if (tvstage == "on" && tvstage2 == "on" && Game.Player.Character.IsOnFoot && Game.Player.Character.IsInRangeOf(new Vector3(-66.415f, -826.967f, 285.595f), 1.0f))
 		        {
