@@ -157,7 +157,7 @@ namespace TV
                     DisplayHelpTextThisFrame("Press ~INPUT_CONTEXT~ to turn off the TV.~n~Press ~INPUT_VEH_RADIO_WHEEL~ to change the channel.");
                     if (Game.IsControlJustPressed(2, GTA.Control.VehicleRadioWheel))
                     {
-                        if (GTA.Native.Function.Call<int>(GTA.Native.Hash.GET_TV_CHANNEL, Array.Empty<GTA.Native.InputArgument>()) == 0)
+                        if (GTA.Native.Function.Call<int>(GTA.Native.Hash.GET_TV_CHANNEL) == 0)
                         {
                             GTA.Native.Function.Call(GTA.Native.Hash.SET_TV_CHANNEL, 1);
                         }
