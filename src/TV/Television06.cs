@@ -30,11 +30,11 @@ namespace TV
 
 		private void OnTick(object sender, EventArgs e)
 		{
-			string tvinstallvalue = ini.IniReadValue("LBOFFICETVRADIO", "tvloaded");
-			string tvonoffvalue = ini.IniReadValue("LBOFFICETVRADIO", "tvstage");
-			string tvinstallvalue2 = ini.IniReadValue("LBOFFICETVRADIO", "tvstage2");
+			string tvloaded = ini.IniReadValue("LBOFFICETVRADIO", "tvloaded");
+			string tvstage = ini.IniReadValue("LBOFFICETVRADIO", "tvstage");
+			string tvstage2 = ini.IniReadValue("LBOFFICETVRADIO", "tvstage2");
 
-			if (tvinstallvalue == "no")
+			if (tvloaded == "no")
 			{
 				x = Game.Player.Character.Position.X;
 				y = Game.Player.Character.Position.Y;
@@ -63,29 +63,29 @@ namespace TV
 
 			if (!Game.Player.Character.IsInRangeOf(new Vector3(-1567.102f, -580.0904f, 108.5229f), 30f))
 			{
-				var nbot1 = World.GetNearbyEntities(new Vector3(-1567.102f, -580.0904f, 108.5229f), 15f);
-				for (int i = 0; i < nbot1.Length; i++)
+				var entities = World.GetNearbyEntities(new Vector3(-1567.102f, -580.0904f, 108.5229f), 15f);
+				for (int i = 0; i < entities.Length; i++)
 				{
-					if (tvonoffvalue == "on")
+					if (tvstage == "on")
 					{
 						ini.IniWriteValue("LBOFFICETVRADIO", "tvstage", "off");
 						ini.IniWriteValue("LBOFFICETVRADIO", "tvstage2", "off");
 						Function.Call(Hash.RELEASE_NAMED_RENDERTARGET, "ex_tvscreen");
 						Function.Call(Hash.SET_TV_CHANNEL, -1);
 					}
-					if (nbot1.Length > 500)
+					if (entities.Length > 500)
 					{
-						nbot1[i].Delete();
+						entities[i].Delete();
 					}
 				}
 			}
 
-			var nbot2 = World.GetNearbyProps(new Vector3(-1567.501f, -579.7535f, 108.9379f), 5.0f, "ex_prop_ex_tv_flat_01");
-			for (int i = 0; i < nbot2.Length; i++)
+			var nearbyTV = World.GetNearbyProps(new Vector3(-1567.501f, -579.7535f, 108.9379f), 5.0f, "ex_prop_ex_tv_flat_01");
+			for (int i = 0; i < nearbyTV.Length; i++)
 			{
 				if (Game.Player.Character.IsOnFoot && Game.Player.Character.IsInRangeOf(new Vector3(-1567.102f, -580.0904f, 108.5229f), 1.000f) && Game.IsControlJustPressed(2, GTA.Control.Context))
 				{
-					if (tvonoffvalue == "off")
+					if (tvstage == "off")
 					{
 						ini.IniWriteValue("LBOFFICETVRADIO", "tvstage", "on");
 					}
@@ -94,7 +94,7 @@ namespace TV
 						ini.IniWriteValue("LBOFFICETVRADIO", "tvstage", "off");
 					}
 				}
-				if (Game.Player.Character.IsInRangeOf(new Vector3(-1567.102f, -580.0904f, 108.5229f), 14f) && tvonoffvalue == "on" && tvinstallvalue2 == "off")
+				if (Game.Player.Character.IsInRangeOf(new Vector3(-1567.102f, -580.0904f, 108.5229f), 14f) && tvstage == "on" && tvstage2 == "off")
 				{
 					Function.Call(Hash.SET_TV_CHANNEL, 0);
 					Script.Wait(500);
@@ -107,10 +107,10 @@ namespace TV
 						Function.Call(Hash.LINK_NAMED_RENDERTARGET, 0x244BD87Bu);
 						rendertargetid = Function.Call<int>(Hash.GET_NAMED_RENDERTARGET_RENDER_ID, "ex_tvscreen");
 					}
-					Function.Call(Hash.ATTACH_TV_AUDIO_TO_ENTITY, nbot2[i]);
+					Function.Call(Hash.ATTACH_TV_AUDIO_TO_ENTITY, nearbyTV[i]);
 					ini.IniWriteValue("LBOFFICETVRADIO", "tvstage2", "on");
 				}
-				if (Game.Player.Character.IsInRangeOf(new Vector3(-1567.102f, -580.0904f, 108.5229f), 14f) && tvonoffvalue == "off" && tvinstallvalue2 == "on")
+				if (Game.Player.Character.IsInRangeOf(new Vector3(-1567.102f, -580.0904f, 108.5229f), 14f) && tvstage == "off" && tvstage2 == "on")
 				{
 					Script.Wait(500);
 					Function.Call(Hash.RELEASE_NAMED_RENDERTARGET, "ex_tvscreen");
@@ -118,18 +118,18 @@ namespace TV
 					ini.IniWriteValue("LBOFFICETVRADIO", "tvstage2", "off");
 				}
 
-				if (tvonoffvalue == "off" && Game.Player.Character.IsOnFoot && Game.Player.Character.IsInRangeOf(new Vector3(-1567.102f, -580.0904f, 108.5229f), 1.000f))
+				if (tvstage == "off" && Game.Player.Character.IsOnFoot && Game.Player.Character.IsInRangeOf(new Vector3(-1567.102f, -580.0904f, 108.5229f), 1.000f))
 				{
 					DisplayHelpTextThisFrame("Press ~INPUT_CONTEXT~ to turn on the TV.");
 				}
-				if (Game.Player.Character.IsInRangeOf(new Vector3(-1567.102f, -580.0904f, 108.5229f), 14f) && tvonoffvalue == "on" && tvinstallvalue2 == "on")
+				if (Game.Player.Character.IsInRangeOf(new Vector3(-1567.102f, -580.0904f, 108.5229f), 14f) && tvstage == "on" && tvstage2 == "on")
 				{
 					rendertargetid = Function.Call<int>(Hash.GET_NAMED_RENDERTARGET_RENDER_ID, "ex_tvscreen");
 					Function.Call(Hash.SET_TEXT_RENDER_ID, rendertargetid);
 					Function.Call(Hash._DRAW_TV_CHANNEL, 0.5, 0.5, 1.0, 1.0, 0.0, 255, 255, 255, 255);
 					Function.Call(Hash._ENABLE_MOVIE_SUBTITLES, false);
 				}
-				if (tvonoffvalue == "on" && tvinstallvalue2 == "on" && Game.Player.Character.IsOnFoot && Game.Player.Character.IsInRangeOf(new Vector3(-1567.102f, -580.0904f, 108.5229f), 1.000f))
+				if (tvstage == "on" && tvstage2 == "on" && Game.Player.Character.IsOnFoot && Game.Player.Character.IsInRangeOf(new Vector3(-1567.102f, -580.0904f, 108.5229f), 1.000f))
 				{
 					DisplayHelpTextThisFrame("Press ~INPUT_CONTEXT~ to turn off the TV.~n~Press ~INPUT_VEH_RADIO_WHEEL~ to change the channel.");
 					if (Game.IsControlJustPressed(2, GTA.Control.VehicleRadioWheel))

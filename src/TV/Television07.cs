@@ -30,11 +30,11 @@ namespace TV
 
 		private void OnTick(object sender, EventArgs e)
 		{
-			string tvinstallvalue = ini.IniReadValue("MODGARAGETELEVISION", "tvloaded");
-			string tvonoffvalue = ini.IniReadValue("MODGARAGETELEVISION", "tvstage");
-			string tvinstallvalue2 = ini.IniReadValue("MODGARAGETELEVISION", "tvstage2");
+			string tvloaded = ini.IniReadValue("MODGARAGETELEVISION", "tvloaded");
+			string tvstage = ini.IniReadValue("MODGARAGETELEVISION", "tvstage");
+			string tvstage2 = ini.IniReadValue("MODGARAGETELEVISION", "tvstage2");
 
-			if (tvinstallvalue == "no")
+			if (tvloaded == "no")
 			{
 				x = Game.Player.Character.Position.X;
 				y = Game.Player.Character.Position.Y;
@@ -63,29 +63,29 @@ namespace TV
 
 			if (!Game.Player.Character.IsInRangeOf(new Vector3(-1574.201f, -586.601f, 105.795f), 30f))
 			{
-				var nbot1 = World.GetNearbyEntities(new Vector3(-1574.201f, -586.601f, 105.795f), 15f);
-				for (int i = 0; i < nbot1.Length; i++)
+				var entities = World.GetNearbyEntities(new Vector3(-1574.201f, -586.601f, 105.795f), 15f);
+				for (int i = 0; i < entities.Length; i++)
 				{
-					if (tvonoffvalue == "on")
+					if (tvstage == "on")
 					{
 						ini.IniWriteValue("MODGARAGETELEVISION", "tvstage", "off");
 						ini.IniWriteValue("MODGARAGETELEVISION", "tvstage2", "off");
 						Function.Call(Hash.RELEASE_NAMED_RENDERTARGET, "tvscreen");
 						Function.Call(Hash.SET_TV_CHANNEL, -1);
 					}
-					if (nbot1.Length > 500)
+					if (entities.Length > 500)
 					{
-						nbot1[i].Delete();
+						entities[i].Delete();
 					}
 				}
 			}
 
-			var nbot2 = World.GetNearbyProps(new Vector3(-1575.208f, -585.2477f, 105.8455f), 5.0f, "prop_tv_flat_01");
-			for (int i = 0; i < nbot2.Length; i++)
+			var nearbyTV = World.GetNearbyProps(new Vector3(-1575.208f, -585.2477f, 105.8455f), 5.0f, "prop_tv_flat_01");
+			for (int i = 0; i < nearbyTV.Length; i++)
 			{
 				if (Game.Player.Character.IsOnFoot && Game.Player.Character.IsInRangeOf(new Vector3(-1574.201f, -586.601f, 105.795f), 1.000f) && Game.IsControlJustPressed(2, GTA.Control.Context))
 				{
-					if (tvonoffvalue == "off")
+					if (tvstage == "off")
 					{
 						ini.IniWriteValue("MODGARAGETELEVISION", "tvstage", "on");
 					}
@@ -94,7 +94,7 @@ namespace TV
 						ini.IniWriteValue("MODGARAGETELEVISION", "tvstage", "off");
 					}
 				}
-				if (Game.Player.Character.IsInRangeOf(new Vector3(-1574.201f, -586.601f, 105.795f), 14f) && tvonoffvalue == "on" && tvinstallvalue2 == "off")
+				if (Game.Player.Character.IsInRangeOf(new Vector3(-1574.201f, -586.601f, 105.795f), 14f) && tvstage == "on" && tvstage2 == "off")
 				{
 					Function.Call(Hash.SET_TV_CHANNEL, 0);
 					Script.Wait(500);
@@ -107,10 +107,10 @@ namespace TV
 						Function.Call(Hash.LINK_NAMED_RENDERTARGET, 0x3DC31836u);
 						rendertargetid = Function.Call<int>(Hash.GET_NAMED_RENDERTARGET_RENDER_ID, "tvscreen");
 					}
-					Function.Call(Hash.ATTACH_TV_AUDIO_TO_ENTITY, nbot2[i]);
+					Function.Call(Hash.ATTACH_TV_AUDIO_TO_ENTITY, nearbyTV[i]);
 					ini.IniWriteValue("MODGARAGETELEVISION", "tvstage2", "on");
 				}
-				if (Game.Player.Character.IsInRangeOf(new Vector3(-1574.201f, -586.601f, 105.795f), 14f) && tvonoffvalue == "off" && tvinstallvalue2 == "on")
+				if (Game.Player.Character.IsInRangeOf(new Vector3(-1574.201f, -586.601f, 105.795f), 14f) && tvstage == "off" && tvstage2 == "on")
 				{
 					Script.Wait(500);
 					Function.Call(Hash.RELEASE_NAMED_RENDERTARGET, "tvscreen");
@@ -118,18 +118,18 @@ namespace TV
 					ini.IniWriteValue("MODGARAGETELEVISION", "tvstage2", "off");
 				}
 
-				if (tvonoffvalue == "off" && Game.Player.Character.IsOnFoot && Game.Player.Character.IsInRangeOf(new Vector3(-1574.201f, -586.601f, 105.795f), 1.000f))
+				if (tvstage == "off" && Game.Player.Character.IsOnFoot && Game.Player.Character.IsInRangeOf(new Vector3(-1574.201f, -586.601f, 105.795f), 1.000f))
 				{
 					DisplayHelpTextThisFrame("Press ~INPUT_CONTEXT~ to turn on the TV.");
 				}
-				if (Game.Player.Character.IsInRangeOf(new Vector3(-1574.201f, -586.601f, 105.795f), 14f) && tvonoffvalue == "on" && tvinstallvalue2 == "on")
+				if (Game.Player.Character.IsInRangeOf(new Vector3(-1574.201f, -586.601f, 105.795f), 14f) && tvstage == "on" && tvstage2 == "on")
 				{
 					rendertargetid = Function.Call<int>(Hash.GET_NAMED_RENDERTARGET_RENDER_ID, "tvscreen");
 					Function.Call(Hash.SET_TEXT_RENDER_ID, rendertargetid);
 					Function.Call(Hash._DRAW_TV_CHANNEL, 0.5, 0.5, 1.0, 1.0, 0.0, 255, 255, 255, 255);
 					Function.Call(Hash._ENABLE_MOVIE_SUBTITLES, false);
 				}
-				if (tvonoffvalue == "on" && tvinstallvalue2 == "on" && Game.Player.Character.IsOnFoot && Game.Player.Character.IsInRangeOf(new Vector3(-1574.201f, -586.601f, 105.795f), 1.000f))
+				if (tvstage == "on" && tvstage2 == "on" && Game.Player.Character.IsOnFoot && Game.Player.Character.IsInRangeOf(new Vector3(-1574.201f, -586.601f, 105.795f), 1.000f))
 				{
 					DisplayHelpTextThisFrame("Press ~INPUT_CONTEXT~ to turn off the TV.~n~Press ~INPUT_VEH_RADIO_WHEEL~ to change the channel.");
 					if (Game.IsControlJustPressed(2, GTA.Control.VehicleRadioWheel))
