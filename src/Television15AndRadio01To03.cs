@@ -5,7 +5,6 @@ using System;
 using System.Runtime.InteropServices;
 using System.Text;
 
-//*Television 15*
 namespace TV
 {
     public class Television15 : Script
@@ -33,7 +32,6 @@ namespace TV
             string tvloaded = ini.IniReadValue("CELEBRITYTELEVISION02", "tvloaded");
             string tvstage = ini.IniReadValue("CELEBRITYTELEVISION02", "tvstage");
             string tvstage2 = ini.IniReadValue("CELEBRITYTELEVISION02", "tvstage2");
-            //*Television 15*
 
             if (tvloaded == "no")
             {
@@ -65,8 +63,8 @@ namespace TV
             }
             else
             {
-                Entity[] array = World.GetNearbyEntities(new Vector3(374.4588f, -68.1052f, 111.9629f), 15f);
-                for (int i = 0; i < array.Length; i++)
+                Entity[] entities = World.GetNearbyEntities(new Vector3(374.4588f, -68.1052f, 111.9629f), 15f);
+                for (int i = 0; i < entities.Length; i++)
                 {
                     if (tvstage == "on")
                     {
@@ -75,16 +73,15 @@ namespace TV
                         Function.Call(Hash.RELEASE_NAMED_RENDERTARGET, "tvscreen");
                         Function.Call(Hash.SET_TV_CHANNEL, -1);
                     }
-                    if (array.Length > 500) { array[i].Delete(); }
+                    if (entities.Length > 500) { entities[i].Delete(); }
                 }
             }
 
-            Prop[] array2 = World.GetNearbyProps(new Vector3(374.3268f, -68.4114f, 112.503f), 5f, "prop_tv_flat_01");
-            Prop[] array3 = array2;
-            for (int j = 0; j < array3.Length; j++)
+            Prop[] nearbyTV = World.GetNearbyProps(new Vector3(374.3268f, -68.4114f, 112.503f), 5f, "prop_tv_flat_01");
+            for (int j = 0; j < nearbyTV.Length; j++)
             {
 
-                if (array2.Length == 0)
+                if (nearbyTV.Length == 0)
                 {
                 }
                 else
@@ -115,7 +112,7 @@ namespace TV
                             Function.Call(Hash.LINK_NAMED_RENDERTARGET, 1036195894u);
                             rendertargetid = Function.Call<int>(Hash.GET_NAMED_RENDERTARGET_RENDER_ID, "tvscreen");
                         }
-                        Function.Call(Hash.ATTACH_TV_AUDIO_TO_ENTITY, array3[j]);
+                        Function.Call(Hash.ATTACH_TV_AUDIO_TO_ENTITY, nearbyTV[j]);
                         ini.IniWriteValue("CELEBRITYTELEVISION02", "tvstage2", "on");
                     }
 
@@ -160,7 +157,6 @@ namespace TV
         }
     }
 }
-//*Radio 1*
 namespace RADIO
 {
     public class Radio01 : Script
@@ -180,14 +176,12 @@ namespace RADIO
         private void OnTick(object sender, EventArgs e)
         {
             string radiostate = ini.IniReadValue("CLUBHOUSE01RADIO", "radiostate");
-            //*Radio 1*
 
-            Prop[] array2 = World.GetNearbyProps(new Vector3(1122.5051f, -3152.994f, -37.9811f), 5f, "bkr_prop_clubhouse_jukebox_01a");
-            Prop[] array3 = array2;
-            for (int j = 0; j < array3.Length; j++)
+            Prop[] nearbyRadio = World.GetNearbyProps(new Vector3(1122.5051f, -3152.994f, -37.9811f), 5f, "bkr_prop_clubhouse_jukebox_01a");
+            for (int j = 0; j < nearbyRadio.Length; j++)
             {
 
-                if (array2.Length == 0)
+                if (nearbyRadio.Length == 0)
                 {
                 }
                 else
@@ -268,7 +262,6 @@ namespace RADIO
         }
     }
 }
-//*Radio 2*
 namespace RADIO
 {
     public class Radio02 : Script
@@ -288,13 +281,11 @@ namespace RADIO
         private void OnTick(object sender, EventArgs e)
         {
             string radiostate = ini.IniReadValue("CLUBHOUSE02RADIO", "radiostate");
-            //*Radio 2*
-            Prop[] array2 = World.GetNearbyProps(new Vector3(1001.0933f, -3171.050f, -35.0071f), 5f, "bkr_prop_clubhouse_jukebox_01a");
-            Prop[] array3 = array2;
-            for (int j = 0; j < array3.Length; j++)
+            Prop[] nearbyRadio = World.GetNearbyProps(new Vector3(1001.0933f, -3171.050f, -35.0071f), 5f, "bkr_prop_clubhouse_jukebox_01a");
+            for (int j = 0; j < nearbyRadio.Length; j++)
             {
 
-                if (array2.Length == 0)
+                if (nearbyRadio.Length == 0)
                 {
                 }
                 else
@@ -352,7 +343,6 @@ namespace RADIO
         }
     }
 }
-//*Radio 3*
 namespace RADIO
 {
     public class Radio03 : Script
@@ -373,13 +363,11 @@ namespace RADIO
         private void OnTick(object sender, EventArgs e)
         {
             string radiostate = ini.IniReadValue("FACILITY", "radiostate");
-            //*Radio 3*
-            Prop[] array2 = World.GetNearbyProps(new Vector3(360.78f, 4840.85f, -58.99f), 5f, "v_res_fh_speakerdock");
-            Prop[] array3 = array2;
-            for (int j = 0; j < array3.Length; j++)
+            Prop[] nearbyRadio = World.GetNearbyProps(new Vector3(360.78f, 4840.85f, -58.99f), 5f, "v_res_fh_speakerdock");
+            for (int j = 0; j < nearbyRadio.Length; j++)
             {
 
-                if (array2.Length == 0)
+                if (nearbyRadio.Length == 0)
                 {
                 }
                 else
