@@ -7,7 +7,7 @@ namespace RADIO
 {
     public class Radio04 : Script
     {
-        Prop obj524;
+        Prop wallRadio;
         readonly IniRadio ini = new IniRadio(@"scripts\TVRADIONEW\HangarRadio.ini");
         public Radio04()
         {
@@ -22,15 +22,15 @@ namespace RADIO
         private void OnTick(object sender, EventArgs e)
         {
             string radiostate = ini.IniReadValue("HANGAR", "radiostate");
-            Prop[] nearbyUtility = World.GetNearbyProps(new Vector3(-1237.315f, -3008.546f, -42.451f), 5f, "sm_Prop_Smug_Wall_Radio_01");
-            if (!Function.Call<bool>(Hash.DOES_ENTITY_EXIST, obj524))
+            Prop[] nearbyRadio = World.GetNearbyProps(new Vector3(-1237.315f, -3008.546f, -42.451f), 5f, "sm_Prop_Smug_Wall_Radio_01");
+            if (!Function.Call<bool>(Hash.DOES_ENTITY_EXIST, wallRadio))
             {
-                obj524 = World.CreateProp("sm_Prop_Smug_Wall_Radio_01", new Vector3(-1237.315f, -3008.546f, -42.451f), new Vector3(0, 0, -92.98f), false, false);
-                Function.Call(Hash.FREEZE_ENTITY_POSITION, obj524, true);
+                wallRadio = World.CreateProp("sm_Prop_Smug_Wall_Radio_01", new Vector3(-1237.315f, -3008.546f, -42.451f), new Vector3(0, 0, -92.98f), false, false);
+                Function.Call(Hash.FREEZE_ENTITY_POSITION, wallRadio, true);
             }
-            for (int i = 0; i < nearbyUtility.Length; i++)
+            for (int i = 0; i < nearbyRadio.Length; i++)
             {
-                if (nearbyUtility.Length == 0) { }
+                if (nearbyRadio.Length == 0) { }
                 else
                 {
                     if (Game.Player.Character.IsOnFoot && Game.Player.Character.IsInRangeOf(new Vector3(-1237.571f, -3008.748f, -42.868f), 1.0f) && Game.IsControlJustPressed(2, GTA.Control.Context))

@@ -23,10 +23,10 @@ namespace RADIO
         private void OnTick(object sender, EventArgs e)
         {
             string radiostate = ini.IniReadValue("LBOFFICETVRADIO", "radiostate");
-            Prop[] nearbyUtility = World.GetNearbyProps(new Vector3(-1559.303f, -573.5098f, 108.5213f), 5f, "v_res_fh_speakerdock");
-            for (int i = 0; i < nearbyUtility.Length; i++)
+            Prop[] nearbyRadio = World.GetNearbyProps(new Vector3(-1559.303f, -573.5098f, 108.5213f), 5f, "v_res_fh_speakerdock");
+            for (int i = 0; i < nearbyRadio.Length; i++)
             {
-                if (nearbyUtility.Length == 0) { }
+                if (nearbyRadio.Length == 0) { }
                 else
                 {
                     if (Game.Player.Character.IsOnFoot && Game.Player.Character.IsInRangeOf(new Vector3(-1559.303f, -573.5098f, 108.5213f), 1.0f) && Game.IsControlJustPressed(2, GTA.Control.Context))
