@@ -7,7 +7,7 @@ namespace TV
 {
     public class Television01 : Script
     {
-        Prop clubhousetv01, clubhouse01televisionscreen;
+        Prop clubhousetv01, clubhousetvcabinet01;
         IniTV ini = new IniTV("scripts\\TVRADIONEW\\Clubhouse01Television.ini");
         int rendertargetid;
         float x, y, z;
@@ -35,10 +35,10 @@ namespace TV
                 clubhousetv01 = World.CreateProp("prop_tv_flat_02", new Vector3(1123.919f, -3148.243f, -37.1823f), new Vector3(0f, 0f, 179.1916f), false, false);
                 Function.Call(Hash.FREEZE_ENTITY_POSITION, clubhousetv01, true);
             }
-            if (!Function.Call<bool>(Hash.DOES_ENTITY_EXIST, clubhouse01televisionscreen))
+            if (!Function.Call<bool>(Hash.DOES_ENTITY_EXIST, clubhousetvcabinet01))
             {
-                clubhouse01televisionscreen = World.CreateProp("prop_tv_cabinet_04", new Vector3(1123.903f, -3148.335f, -38.0627f), new Vector3(0f, 0f, -179.3005f), false, false);
-                Function.Call(Hash.FREEZE_ENTITY_POSITION, clubhouse01televisionscreen, true);
+                clubhousetvcabinet01 = World.CreateProp("prop_tv_cabinet_04", new Vector3(1123.903f, -3148.335f, -38.0627f), new Vector3(0f, 0f, -179.3005f), false, false);
+                Function.Call(Hash.FREEZE_ENTITY_POSITION, clubhousetvcabinet01, true);
             }
 
             if (televisionLoaded == "no")
@@ -73,8 +73,8 @@ namespace TV
             }
             if (!Game.Player.Character.IsInRangeOf(new Vector3(1123.8163f, -3147.47f, -37.0639f), 30f))
             {
-                Entity[] dettachments = World.GetNearbyEntities(new Vector3(1123.8163f, -3147.47f, -37.0639f), 15f);
-                for (int i = 0; i < dettachments.Length; i++)
+                Entity[] entities = World.GetNearbyEntities(new Vector3(1123.8163f, -3147.47f, -37.0639f), 15f);
+                for (int i = 0; i < entities.Length; i++)
                 {
                     if (televisionStage == "on")
                     {
@@ -83,8 +83,8 @@ namespace TV
                         Function.Call(Hash.RELEASE_NAMED_RENDERTARGET, "tvscreen");
                         Function.Call(Hash.SET_TV_CHANNEL, -1);
                     }
-                    if (dettachments.Length > 500)
-                        dettachments[i].Delete();
+                    if (entities.Length > 500)
+                        entities[i].Delete();
                 }
             }
             Prop[] nearbyTV = World.GetNearbyProps(new Vector3(1123.919f, -3148.243f, -37.1823f), 5f, "prop_tv_flat_02");

@@ -61,8 +61,8 @@ namespace TV
             }
             if (!Game.Player.Character.IsInRangeOf(new Vector3(1010.009f, -3164.361f, -34.077f), 30f))
             {
-                Entity[] dettachments = World.GetNearbyEntities(new Vector3(1010.009f, -3164.361f, -34.077f), 15f);
-                for (int i = 0; i < dettachments.Length; i++)
+                Entity[] entities = World.GetNearbyEntities(new Vector3(1010.009f, -3164.361f, -34.077f), 15f);
+                for (int i = 0; i < entities.Length; i++)
                 {
                     if (televisionStage == "on")
                     {
@@ -71,8 +71,8 @@ namespace TV
                         Function.Call(Hash.RELEASE_NAMED_RENDERTARGET, "tvscreen");
                         Function.Call(Hash.SET_TV_CHANNEL, -1);
                     }
-                    if (dettachments.Length > 500)
-                        dettachments[i].Delete();
+                    if (entities.Length > 500)
+                        entities[i].Delete();
                 }
             }
             Prop[] nearbyTV = World.GetNearbyProps(new Vector3(1010.6983f, -3163.823f, -34.2113f), 5f, "prop_tv_flat_02");
