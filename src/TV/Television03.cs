@@ -81,7 +81,7 @@ namespace TV
 
             Prop[] tv_flat_01 = World.GetNearbyProps(new Vector3(364.0089f, 4838.958f, -58.8157f), 5f, "xm_prop_x17_tv_flat_01");
 
-            for (int me = 0; me < tv_flat_01.Length; me++)
+            for (int i = 0; i < tv_flat_01.Length; i++)
             {
                 if (tv_flat_01.Length == 0)
                 {
@@ -109,7 +109,7 @@ namespace TV
                         Function.Call(Hash.LINK_NAMED_RENDERTARGET, 60046420u);
                         rendertargetid = Function.Call<int>(Hash.GET_NAMED_RENDERTARGET_RENDER_ID, "tv_flat_01");
                     }
-                    Function.Call(Hash.ATTACH_TV_AUDIO_TO_ENTITY, tv_flat_01[me]);
+                    Function.Call(Hash.ATTACH_TV_AUDIO_TO_ENTITY, tv_flat_01[i]);
                     ini.IniWriteValue("FACILITYTELEVISION", "tvstage2", "on");
                 }
 

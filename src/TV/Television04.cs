@@ -81,7 +81,7 @@ namespace TV
 
             Prop[] tv_flat_01 = World.GetNearbyProps(new Vector3(-141.188f, -605.2324f, 167.6455f), 5f, "prop_tv_flat_01");
 
-            for (int me = 0; me < tv_flat_01.Length; me++)
+            for (int i = 0; i < tv_flat_01.Length; i++)
             {
                 if (tv_flat_01.Length == 0)
                 {
@@ -109,7 +109,7 @@ namespace TV
                         Function.Call(Hash.LINK_NAMED_RENDERTARGET, 1036195894u);
                         rendertargetid = Function.Call<int>(Hash.GET_NAMED_RENDERTARGET_RENDER_ID, "tvscreen");
                     }
-                    Function.Call(Hash.ATTACH_TV_AUDIO_TO_ENTITY, tv_flat_01[me]);
+                    Function.Call(Hash.ATTACH_TV_AUDIO_TO_ENTITY, tv_flat_01[i]);
                     ini.IniWriteValue("MODGARAGETELEVISION", "tvstage2", "on");
                 }
 

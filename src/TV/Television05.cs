@@ -81,7 +81,7 @@ namespace TV
 
             Prop[] ex_prop_ex_tv_flat_01 = World.GetNearbyProps(new Vector3(-138.4704f, -639.5032f, 169.2354f), 5f, "ex_prop_ex_tv_flat_01");
 
-            for (int me = 0; me < ex_prop_ex_tv_flat_01.Length; me++)
+            for (int i = 0; i < ex_prop_ex_tv_flat_01.Length; i++)
             {
                 if (ex_prop_ex_tv_flat_01.Length == 0)
                 {
@@ -109,7 +109,7 @@ namespace TV
                         Function.Call(Hash.LINK_NAMED_RENDERTARGET, 608950395u);
                         rendertargetid = Function.Call<int>(Hash.GET_NAMED_RENDERTARGET_RENDER_ID, "ex_tvscreen");
                     }
-                    Function.Call(Hash.ATTACH_TV_AUDIO_TO_ENTITY, ex_prop_ex_tv_flat_01[me]);
+                    Function.Call(Hash.ATTACH_TV_AUDIO_TO_ENTITY, ex_prop_ex_tv_flat_01[i]);
                     ini.IniWriteValue("ATOFFICETVRADIO", "tvstage2", "on");
                 }
 
