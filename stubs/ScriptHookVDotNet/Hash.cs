@@ -1,5 +1,5 @@
 // Stand-in for ScriptHookVDotNet's GTA.Native.Hash: the natives the scripts call, each valued with the game's native hash,
-// so that the names one native has in ScriptHookVDotNet's versions, such as _0x8509B634FBE7DA11 and BEGIN_TEXT_COMMAND_DISPLAY_HELP, reach it alike.
+// so that the several names the scripts use for one native, such as _0x8509B634FBE7DA11 and BEGIN_TEXT_COMMAND_DISPLAY_HELP, reach it alike.
 namespace GTA.Native
 {
     public enum Hash : ulong
